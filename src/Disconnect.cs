@@ -1,0 +1,8 @@
+public class Disconnect : Photon.MonoBehaviour
+{
+    public void Update()
+    {
+   if(PhotonNetwork.connected)
+    PhotonNetwork.Disconnect();
+    }
+}
