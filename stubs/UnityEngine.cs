@@ -36,11 +36,8 @@ public class Object
   Copy (root, map);
   foreach (Object o in map.Values)
    foreach (FieldInfo f in o.GetType ().GetFields (Members))
-   {
-    Object to, from = f.GetValue (o) as Object;
-    if (from != null && map.TryGetValue (from, out to))
+    if (f.GetValue (o) is Object from && map.TryGetValue (from, out var to))
      f.SetValue (o, to);
-   }
   GameObject.scene.Add ((GameObject)map[root]);
   return map[original];
  }
@@ -131,7 +128,7 @@ public class Transform : Component
  public Vector3 position
  {
   get { return parent ? parent.position + parent.rotation * localPosition : localPosition; }
-  set { localPosition = value; }
+  set { localPosition = value; }  // roots only
  }
 
  public Quaternion rotation
@@ -381,7 +378,7 @@ public class Application
     Object.Call (b, "Update");
    }
   foreach (IEnumerator r in MonoBehaviour.routines.ToArray ())
-   if (!(r.Current is WaitForSeconds) || Time.time >= ((WaitForSeconds)r.Current).until)
+   if (!(r.Current is WaitForSeconds wait) || Time.time >= wait.until)
    {
     MonoBehaviour.routines.Remove (r);
     if (r.MoveNext ())
