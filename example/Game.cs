@@ -26,7 +26,7 @@ public class Game
   scenes["Multiplayer"] = Multiplayer;
   scenes["MainMenu"] = () => new GameObject ("MainMenu").AddComponent<Disconnect> ();
   scenes["SinglePlayer"] = SinglePlayer;
-  LoadLevel ("Multiplayer");  // which clears the prefabs out of the scene
+  LoadLevel ("Multiplayer");
   Frame ();
  }
 
@@ -124,7 +124,7 @@ public class Game
   case "wait": frames = (int)Math.Ceiling (float.Parse (word[1]) / Time.deltaTime); break;
   case "load": LoadLevel (word[1]); break;
   case "room": rooms.Add (new RoomInfo { name = word[1], playerCount = int.Parse (word[2]), maxPlayers = int.Parse (word[3]) }); break;
-  case "enemy":  // the other player: the copy here follows what its owner sends
+  case "enemy":  // the other player's copy here
    var enemy = Array.Find (FindObjectsOfType (typeof(PhotonView)), v => !((PhotonView)v).isMine) as PhotonView
     ?? PhotonNetwork.Instantiate ("Hunter", GameObject.Find ("Spawn").transform.position, Quaternion.identity, 0).GetComponent (typeof(PhotonView)) as PhotonView;
    enemy.isMine = false;

@@ -127,11 +127,11 @@ public class CharacterAttack : Photon.MonoBehaviour
 
  public void Shooting()
  {
-  if(shootGUI.ButtonDOWN)
+  if(shootGUI.ButtonDOWN && Time.time > nextFire)
   {
    nextFire = Time.time + fireRate;
 
-   shooting = true;
+   shooting = bullets > 0 || weaponNum == 3;
 
    if(bullets > 0 && weaponNum != 3)
    {
@@ -162,7 +162,7 @@ public class CharacterAttack : Photon.MonoBehaviour
    if(weaponNum >3)
     weaponNum = 1;
 
-   photonView.RPC ("ChangeGun", PhotonTargets.All);
+   photonView.RPC ("ChangeGun", PhotonTargets.All, weaponNum);
   }
 
   if(bullets <= 0)
@@ -178,8 +178,9 @@ public class CharacterAttack : Photon.MonoBehaviour
 
     [RPC]
 
- public void ChangeGun()
+ public void ChangeGun(int num)
  {
+  weaponNum = num;
   if(weaponNum==1)
   {
    R1.active = true;

@@ -61,9 +61,9 @@ public class CharacterControl : Photon.MonoBehaviour
     {
      int newX = 0;
 
-     Quaternion rot = cam.transform.rotation;
+     Vector3 rot = cam.transform.eulerAngles;
      rot.x = newX;
-     cam.transform.rotation = rot;
+     cam.transform.eulerAngles = rot;
     }   
 
    }

@@ -96,7 +96,7 @@ public class NetworkManager : Photon.MonoBehaviour
      viewingRooms = true;
     }
 
-    if (GUI.Button (new Rect (0, Screen.height - 50, 100, 25), "Back"))
+    if (GUI.Button (new Rect (0, 275, 100, 25), "Back"))
      Application.LoadLevel ("MainMenu");
    }
 
@@ -114,12 +114,11 @@ public class NetworkManager : Photon.MonoBehaviour
      else
      {
       roomStatus = "Available Rooms : ";
+      GUILayout.Space (80);
+      scrollPos = GUILayout.BeginScrollView(scrollPos, GUILayout.Width(200));
 
       foreach (RoomInfo game in PhotonNetwork.GetRoomList ())
       {
-       GUILayout.Space (80);
-       scrollPos = GUILayout.BeginScrollView(scrollPos, GUILayout.Width(200));
-
        GUILayout.BeginVertical ();
        GUILayout.Label (" Room Name : " + game.name + "\n Players : " + game.playerCount + "/" + game.maxPlayers, GUILayout.Width (150));
 
@@ -129,8 +128,8 @@ public class NetworkManager : Photon.MonoBehaviour
         PhotonNetwork.JoinRoom (game.name);
 
        GUILayout.EndVertical ();
-       GUILayout.EndScrollView ();
       }
+      GUILayout.EndScrollView ();
      }
     }
 

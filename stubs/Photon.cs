@@ -24,15 +24,14 @@ public class PhotonStream : Queue<object>
 public class RoomInfo
 {
  public string name;
- public int playerCount;
- public int maxPlayers;
+ public int playerCount, maxPlayers;
 }
 
 public class PhotonView : Photon.MonoBehaviour
 {
  public bool isMine;
  public Component observed;
- public PhotonStream stream;  // written here when mine, else sent by the owner
+ public PhotonStream stream;
 
  public void RPC (string methodName, PhotonTargets target, params object[] parameters)
  {
@@ -73,8 +72,6 @@ public class PhotonNetwork
 
  public static void CreateRoom (string roomName, bool isVisible, bool isOpen, int maxPlayers)
  {
-  if (roomName == "")
-   roomName = System.Guid.NewGuid ().ToString ();
   if (rooms.Exists (r => r.name == roomName))
    return;
   rooms.Add (new RoomInfo { name = roomName, maxPlayers = maxPlayers });

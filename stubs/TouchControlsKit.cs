@@ -11,6 +11,5 @@ public class ButtonBase : MonoBehaviour
 
 public class JoystickBase : MonoBehaviour
 {
- public float AxisValueX;
- public float AxisValueY;
+ public float AxisValueX, AxisValueY;
 }

@@ -73,7 +73,7 @@ public class GameObject : Object
  public static List<GameObject> scene = new List<GameObject> ();  // the roots
  public List<Component> components = new List<Component> ();
  public Transform transform;
- public string tag = "Untagged";
+ public string tag;
  public bool active = true;
 
  public GameObject (string name)
@@ -134,11 +134,18 @@ public class Transform : Component
  public Quaternion rotation
  {
   get { return parent ? parent.rotation * localRotation : localRotation; }
-  set { localRotation = Numerics.Quaternion.Normalize (parent ? Numerics.Quaternion.Multiply (Numerics.Quaternion.Inverse (parent.rotation), value) : value); }
+  set { localRotation = parent ? Numerics.Quaternion.Multiply (Numerics.Quaternion.Inverse (parent.rotation), value) : value; }
  }
 
+ public Vector3 eulerAngles
+ {
+  get { var q = rotation; return new Vector3 ((float)Math.Asin (2 * (q.w * q.x - q.y * q.z)), (float)Math.Atan2 (2 * (q.w * q.y + q.x * q.z), 1 - 2 * (q.x * q.x + q.y * q.y)), (float)Math.Atan2 (2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.x * q.x + q.z * q.z))) * (1 / Mathf.Deg2Rad); }
+  set { rotation = Euler (value.x, value.y, value.z); }
+ }
+
+ static Quaternion Euler (float x, float y, float z) { return Numerics.Quaternion.CreateFromYawPitchRoll (y * Mathf.Deg2Rad, x * Mathf.Deg2Rad, z * Mathf.Deg2Rad); }
  public Vector3 forward { get { return rotation * new Vector3 (0, 0, 1); } }
- public void Rotate (float x, float y, float z) { localRotation *= (Quaternion)Numerics.Quaternion.CreateFromYawPitchRoll (y * Mathf.Deg2Rad, x * Mathf.Deg2Rad, z * Mathf.Deg2Rad); }
+ public void Rotate (float x, float y, float z) { localRotation *= Euler (x, y, z); }
  public Vector3 TransformDirection (Vector3 direction) { return rotation * direction; }
 }
 
@@ -162,12 +169,11 @@ public class CharacterController : Collider
 public class AnimationState
 {
  public float speed = 1;
- public bool enabled;
 }
 
 public class Animation : Component
 {
- Dictionary<string, AnimationState> states;  // made on first use: a copy has its own
+ Dictionary<string, AnimationState> states;
 
  public AnimationState this[string name]
  {
@@ -178,8 +184,8 @@ public class Animation : Component
   }
  }
 
- public void Stop (string name) { this[name].enabled = false; }
- public void CrossFade (string name) { this[name].enabled = true; }
+ public void Stop (string name) {}
+ public void CrossFade (string name) {}
 }
 
 public class AudioSource : Component
@@ -216,7 +222,7 @@ public struct Vector3
  public static implicit operator Vector3 (Numerics.Vector3 v) { return new Vector3 (v.X, v.Y, v.Z); }
  public static Vector3 operator + (Vector3 a, Vector3 b) { return Numerics.Vector3.Add (a, b); }
  public static Vector3 operator * (Vector3 a, float d) { return (Numerics.Vector3)a * d; }
- public static Vector3 Lerp (Vector3 a, Vector3 b, float t) { return Numerics.Vector3.Lerp (a, b, Mathf.Lerp (0, 1, t)); }
+ public static Vector3 Lerp (Vector3 a, Vector3 b, float t) { return Numerics.Vector3.Lerp (a, b, t); }
  public override string ToString () { return string.Format ("({0:0.0}, {1:0.0}, {2:0.0})", x, y, z); }
 }
 
@@ -227,7 +233,7 @@ public struct Quaternion
  public Quaternion (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
  public static implicit operator Numerics.Quaternion (Quaternion q) { return new Numerics.Quaternion (q.x, q.y, q.z, q.w); }
  public static implicit operator Quaternion (Numerics.Quaternion q) { return new Quaternion (q.X, q.Y, q.Z, q.W); }
- public static Quaternion Lerp (Quaternion a, Quaternion b, float t) { return Numerics.Quaternion.Lerp (a, b, Mathf.Lerp (0, 1, t)); }
+ public static Quaternion Lerp (Quaternion a, Quaternion b, float t) { return Numerics.Quaternion.Lerp (a, b, t); }
  public static Quaternion operator * (Quaternion a, Quaternion b) { return Numerics.Quaternion.Multiply (a, b); }
  public static Vector3 operator * (Quaternion q, Vector3 v) { return Numerics.Vector3.Transform (v, q); }
 }
@@ -266,7 +272,6 @@ public class Physics
    {
     distance = d;
     hit.collider = c;
-    hit.point = ray.origin + ray.direction * d;
    }
   }
   return hit.collider;
@@ -287,7 +292,7 @@ public class Random
 
 public class Time
 {
- public static float deltaTime = 1 / 32f, time;  // a fixed step, exact in binary
+ public static float deltaTime = 1 / 32f, time;
  public static int frameCount;
 }
 
@@ -361,10 +366,9 @@ public class Application
 
  public static void LoadLevel (string name)
  {
-  Action build = scenes[name];
   GameObject.scene.Clear ();
   MonoBehaviour.routines.Clear ();
-  build ();
+  scenes[name] ();
  }
 
  public static void Frame ()

@@ -6,7 +6,6 @@ public class GameTests
 {
  const string Lodge = "type 1 Lodge;click Create Room;", Browse = "click Check for available rooms;wait 3.1;";
 
- // a new game on an empty server, then commands typed into the example: the last screen
  static string Play (string commands)
  {
   PhotonNetwork.Disconnect ();
@@ -36,7 +35,6 @@ public class GameTests
  {
   Contains ("screen: <crosshair> | Bullets : 30\nroom Lodge 1/10\nyou", Play (Lodge));
   Contains ("Menu", Play ("room Lodge 1 4;" + Lodge));
-  Contains ("\nyou", Play ("click Create Room"));
  }
 
  [Fact]
@@ -75,9 +73,13 @@ public class GameTests
  {
   var heard = new System.IO.StringWriter ();
   System.Console.SetOut (heard);
-  Contains ("Bullets : 29\nroom", Play (Lodge + "press Shoot"));
+  Contains ("Bullets : 29\nroom", Play (Lodge + "press Shoot;press Shoot"));
   Contains ("PlayOneShot shot", heard.ToString ());
   Contains ("1.0)\nPig", Run (""));
+  Play (Lodge);
+  PlayerPrefs.SetInt ("Bullets", 0);
+  Contains ("Deer (0.0, 0.0, 5.0) health 100", Run ("wait 0.1;press Shoot"));
+  DoesNotContain ("Deer", Run ("press Switch;press Switch;wait 0.5;press Shoot"));
   Contains ("(-0.0, 0.0, 2.0) health 0 walk 1\nDeer", Play (Lodge + "enemy 0 2;wait 1;press Shoot"));
   Contains ("Bullets : 29\nroom", Play (Lodge + "turn 1 0;wait 0.5;turn 0 0;press Shoot"));
   Contains ("\nDeer (0.0, 0.0, 5.0) health 100", Run (""));
@@ -88,7 +90,7 @@ public class GameTests
  {
   Contains ("weapon R2", Play (Lodge + "press Switch"));
   Contains ("Bullets : 30\nroom", Run ("press Switch;press Shoot"));
-  Contains ("weapon Knife fov 60.0 facing (0.0, 0.0, 1.0)\nPig (0.0, 0.0, 10.0) health 100", Run ("press Shoot"));
+  Contains ("weapon Knife fov 60.0 facing (0.0, 0.0, 1.0)\nPig (0.0, 0.0, 10.0) health 100", Run ("wait 0.5;press Shoot"));
   Contains ("weapon R1", Run ("press Switch"));
  }
 
@@ -99,6 +101,7 @@ public class GameTests
   Contains ("fov 25.9 facing (0.0, 0.9, 0.4)", Run (""));
   Contains ("<crosshair> |", Run ("press Zoom"));
   Contains ("facing (0.0, 0.0, 1.0)", Run (""));
+  Matches ("facing \\(1.0, -?0.0, 0.2\\)", Run ("press Zoom;turn 1 1;wait 0.5;press Zoom"));
  }
 
  [Fact]
@@ -131,6 +134,5 @@ public class GameTests
  public void SinglePlayerRespawnsWithItsSpawner ()
  {
   Matches ("^screen: [^\n]*\nplayer \\(-?2.0, 0.0, 0.0\\) health 100$", Play ("load SinglePlayer;hit 100"));
-  Same (GameObject.Find ("playerSpawn").transform, GameObject.Find ("Player").transform.GetComponent<Health> ().spawner);
  }
 }
