@@ -88,27 +88,27 @@ public class CharacterAttack : Photon.MonoBehaviour
 
     if (hit.collider.tag == "Bear" && shooting)
     {
-     ((Animal)hit.collider.GetComponent (typeof(Animal))).health = ((Animal)hit.collider.GetComponent (typeof(Animal))).health - 100;
+     ((Animal)hit.collider.GetComponent (typeof(Animal))).health -= 100;
     }
 
     if (hit.collider.tag == "Bull" && shooting)
     {
-     ((Animal)hit.collider.GetComponent (typeof(Animal))).health = ((Animal)hit.collider.GetComponent (typeof(Animal))).health - 100;
+     ((Animal)hit.collider.GetComponent (typeof(Animal))).health -= 100;
     }
 
     if (hit.collider.tag == "Deer" && shooting)
     {
-     ((Animal)hit.collider.GetComponent (typeof(Animal))).health = ((Animal)hit.collider.GetComponent (typeof(Animal))).health - 100;
+     ((Animal)hit.collider.GetComponent (typeof(Animal))).health -= 100;
     }
 
     if (hit.collider.tag == "Pig" && shooting)
     {
-     ((Animal)hit.collider.GetComponent (typeof(Animal))).health = ((Animal)hit.collider.GetComponent (typeof(Animal))).health - 100;
+     ((Animal)hit.collider.GetComponent (typeof(Animal))).health -= 100;
     }
 
     if (hit.collider.tag == "Wolf" && shooting)
     {
-     ((Animal)hit.collider.GetComponent (typeof(Animal))).health = ((Animal)hit.collider.GetComponent (typeof(Animal))).health - 100;
+     ((Animal)hit.collider.GetComponent (typeof(Animal))).health -= 100;
     }
    }
   }
