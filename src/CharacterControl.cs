@@ -59,10 +59,8 @@ public class CharacterControl : Photon.MonoBehaviour
      cam.transform.Rotate (-rotateJoystick.AxisValueY * 2, 0, 0);
     else if (!zoom)
     {
-     int newX = 0;
-
      Vector3 rot = cam.transform.eulerAngles;
-     rot.x = newX;
+     rot.x = 0;
      cam.transform.eulerAngles = rot;
     }   
 

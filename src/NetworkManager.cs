@@ -38,7 +38,7 @@ public class NetworkManager : Photon.MonoBehaviour
  public IEnumerator OnJoinedRoom()
  {
   spawnIndex =  UnityEngine.Random.Range(0, spawnPoints.Length);
-  UnityEngine.GameObject Player = PhotonNetwork.Instantiate(characterName, spawnPoints[spawnIndex].position, Quaternion.identity, 0);
+  PhotonNetwork.Instantiate(characterName, spawnPoints[spawnIndex].position, Quaternion.identity, 0);
   yield return new WaitForSeconds(1);
  }
 
@@ -47,7 +47,7 @@ public class NetworkManager : Photon.MonoBehaviour
   if(playerDead)
   {
    spawnIndex = UnityEngine.Random.Range(0, spawnPoints.Length);
-   UnityEngine.GameObject Player = PhotonNetwork.Instantiate(characterName, spawnPoints[spawnIndex].position, Quaternion.identity, 0);
+   PhotonNetwork.Instantiate(characterName, spawnPoints[spawnIndex].position, Quaternion.identity, 0);
    playerDead = false;
   }
  }

@@ -9,7 +9,6 @@ public class ScoreSystem : MonoBehaviour {
   public virtual void  Update (){
     achieve ();
     getScore = PlayerPrefs.GetInt ("HighScore");
-    var h = (Health) transform.GetComponent (typeof(Health));
     scoreDisplay.text = "SCORE : " + score;
     // The stored best is replaced only when this run's score exceeds it.
     if (getScore < score)
